@@ -1,0 +1,11 @@
+namespace Messenger.Core.Interfaces
+{
+    /// <summary>
+    /// Platform hook that reports network connectivity through IsConnected.
+    /// </summary>
+    public interface INetworkConnection
+    {
+        bool IsConnected { get; }
+        void CheckNetworkConnection();
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+
+using Xamarin.Forms;
+using System.Globalization;
+using System.Resources;
+
+using Messenger.Core.Interfaces;
+
+[assembly: Dependency(typeof(Messenger.Droid.Localize))]
+
+namespace Messenger.Droid
+{
+	public class Localize : ILocalize
+	{
+		public Localize()	{}
+
+        public CultureInfo GetCurrentCultureInfo()
+		{
+            // Java locale text uses an underscore, as in en_US; CultureInfo needs en-US.
+            return new CultureInfo(Java.Util.Locale.Default.ToString().Replace("_", "-"));
+		
+        }
+	}
+}
