@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Messenger.Core.Contracts;
 using Messenger.Core.Data;
 using Messenger.Core.Exceptions;
 using Messenger.Models;

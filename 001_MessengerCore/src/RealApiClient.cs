@@ -183,9 +183,9 @@ namespace Messenger.Core
 
                 List<AudioFileModel> models = new List<AudioFileModel>();
                 
-                if (audioType == AudioTypeEnum.NewTestament)
+                if (audioType == AudioTypeEnum.Bible)
                 {
-                    // The final path segment selects the list kind: "0" for New Testament audio,
+                    // The final path segment selects the list kind: "0" for Bible chapters,
                     // "1" for messages.
                     string requestUri = string.Format("{0}{1}/{2}/{3}", _ApiUrl, "ListAudio", languageId, "0");
 

@@ -1,6 +1,6 @@
 using System;
 using Messenger.Models;
-using Messenger.Core.Repository;
+using Messenger.Core.Repositories;
 
 namespace Messenger.Core
 {

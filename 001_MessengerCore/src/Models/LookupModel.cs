@@ -1,0 +1,8 @@
+namespace Messenger.Models
+{
+    public class LookupModel
+    {
+        public string Id { get; set; }
+        public string Name { get; set; }
+    }
+}
