@@ -55,7 +55,6 @@ namespace Messenger.Localization
         public static string InstructionsTime { get { return ResourceManager.GetString("InstructionsTime", Culture); } }
         public static string InstructionsTitle { get { return ResourceManager.GetString("InstructionsTitle", Culture); } }
         public static string InstructionsBibleBooks { get { return ResourceManager.GetString("InstructionsBibleBooks", Culture); } }
-        public static string InstructionsBibleChapters { get { return ResourceManager.GetString("InstructionsBibleChapters", Culture); } }
         public static string InstructionsBibleBookSteps { get { return ResourceManager.GetString("InstructionsBibleBookSteps", Culture); } }
         public static string SignUpAndStart { get { return ResourceManager.GetString("SignUpAndStart", Culture); } }
         public static string SignUpBtn { get { return ResourceManager.GetString("SignUpBtn", Culture); } }
@@ -64,11 +63,12 @@ namespace Messenger.Localization
         public static string SelectLanguage { get { return ResourceManager.GetString("SelectLanguage", Culture); } }
         public static string Language { get { return ResourceManager.GetString("Language", Culture); } }
         public static string Books { get { return ResourceManager.GetString("Books", Culture); } }
-        public static string Chapters { get { return ResourceManager.GetString("Chapters", Culture); } }
         public static string Messages { get { return ResourceManager.GetString("Messages", Culture); } }
         public static string NoDownloadedMessages { get { return ResourceManager.GetString("NoDownloadedMessages", Culture); } }
         public static string Flashlight { get { return ResourceManager.GetString("Flashlight", Culture); } }
         public static string Device { get { return ResourceManager.GetString("Device", Culture); } }
         public static string QUALEFENText { get { return ResourceManager.GetString("QUALEFENText", Culture); } }
+        public static string MyAudio { get { return ResourceManager.GetString("MyAudio", Culture); } }
+        public static string InstructionsMenu { get { return ResourceManager.GetString("InstructionsMenu", Culture); } }
     }
 }

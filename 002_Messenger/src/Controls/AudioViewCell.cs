@@ -2,7 +2,6 @@ using Xamarin.Forms;
 
 using Messenger.Core.Converters;
 using Messenger.Models;
-using Messenger.ViewModel;
 
 namespace Messenger.Controls
 {

@@ -4,7 +4,6 @@ namespace Messenger.Controls
     using System.Windows.Input;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    using System.ComponentModel;
     using Core.Controls;
 
     public partial class ImageButtonEx : Grid        

@@ -1,6 +1,6 @@
 using GalaSoft.MvvmLight.Views;
 using Xamarin.Forms;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Linq.Expressions;
 
 namespace Messenger.Controls

@@ -2,7 +2,6 @@ namespace Messenger.Controls
 {
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    using Engines;
     using Core;
     public partial class MiniPlayer : Grid
     {

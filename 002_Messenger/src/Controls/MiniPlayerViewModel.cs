@@ -5,8 +5,6 @@ using Messenger.Core;
 using Messenger.Models;
 using Messenger.Core.Interfaces;
 using GalaSoft.MvvmLight.Views;
-using Messenger.Service;
-using Messenger.Service.Http;
 using Messenger.Core.Exceptions;
 
 namespace Messenger.Controls

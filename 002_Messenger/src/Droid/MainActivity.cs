@@ -10,7 +10,6 @@ using Android.Telephony;
 using Xamarin.Forms.Platform.Android;
 using Messenger.Core;
 using Xamarin.Forms;
-using Messenger.Service.Http;
 using Messenger.Core.Exceptions;
 using ModernHttpClient;
 using Android.Content.PM;

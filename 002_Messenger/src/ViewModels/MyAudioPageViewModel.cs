@@ -7,7 +7,6 @@ using Xamarin.Forms;
 using System.Collections.ObjectModel;
 using Messenger.Core;
 using Messenger.Models;
-using Messenger.Pages;
 using Messenger.Core.Repositories;
 using Messenger.Core.Interfaces;
 

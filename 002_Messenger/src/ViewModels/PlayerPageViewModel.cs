@@ -989,11 +989,11 @@ namespace Messenger.ViewModels
             if (model.AudioType == AudioTypeEnum.Bible)
             {
                 Comment = String.Format("{0} {1}", model.BookName, model.ChapterId);
-                // For Bible tracks the BookId is stored both as the current book and as the last
-                // played Bible id.
+                // For Bible tracks the BookId is stored as the current book and the chapter's id as
+                // the last played Bible id.
                 if (SettingsManager.BookId != model.BookId)
                 {
-                    SettingsManager.LastPlayedBibleId = model.BookId;
+                    SettingsManager.LastPlayedBibleId = model.Id;
                     SettingsManager.BookId = model.BookId;
                 }
             }
@@ -1375,7 +1375,7 @@ namespace Messenger.ViewModels
             {
                 if (IsRadioMode == false)
                 {
-                    Messenger.Core.App.StoreLastUsedAudio();
+                    App.StoreLastUsedAudio();
                     if (_SoundService.IsPlaying)
                         Pause();
                     SelectedAudioType = AudioTypeEnum.Radio;
@@ -1418,7 +1418,7 @@ namespace Messenger.ViewModels
             {
                 // The flashlight state lives in a static on App, so it persists across pages and
                 // view model instances.
-                return Messenger.Core.App._IsFlashlightOn;
+                return App._IsFlashlightOn;
             }
         }
 
@@ -1429,15 +1429,15 @@ namespace Messenger.ViewModels
                 // Any exception from the lamp is reported as a missing flash, and the stored state
                 // is left unchanged.
                 ILamp lamp = CrossLamp.Current;
-                if (Messenger.Core.App._IsFlashlightOn)
+                if (App._IsFlashlightOn)
                 {
                     lamp.TurnOff();
-                    Messenger.Core.App._IsFlashlightOn = false;
+                    App._IsFlashlightOn = false;
                 }
                 else
                 {
                     lamp.TurnOn();
-                    Messenger.Core.App._IsFlashlightOn = true;
+                    App._IsFlashlightOn = true;
                 }
                 NotifyPropertyChanged("IsFlashLightOn");
             }

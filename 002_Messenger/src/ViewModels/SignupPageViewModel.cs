@@ -62,14 +62,10 @@ namespace Messenger.ViewModels
         {
             get
             {
-                // True only when both fields are non-empty and Email matches the pattern
-                // case-insensitively; the 250 ms timeout makes IsMatch throw a
-                // RegexMatchTimeoutException rather than stall the UI thread on pathological
-                // input.
+                // True only when both fields are non-empty and Email is a well-formed address, by
+                // the rule the e-mail field's trigger warns with.
                 return !String.IsNullOrEmpty(Name) && !String.IsNullOrEmpty(Email) && Name.Length > 0 && Email.Length > 0 &&
-                       System.Text.RegularExpressions.Regex.IsMatch(Email,
-                           @"^(?(\"")(\"".+?(?<!\\)\""@)|(([0-9a-z]((\.(?!\.))|[-!#\$%&'\*\+/=\?\^`\{\}\|~\w])*)(?<=[0-9a-z])@))(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-z][-\w]*[0-9a-z]*\.)+[a-z0-9][\-a-z0-9]{0,22}[a-z0-9]))$",
-                           System.Text.RegularExpressions.RegexOptions.IgnoreCase, TimeSpan.FromMilliseconds(250));
+                       Core.Triggers.EmailAddressValidation.IsValid(Email);
 
 
             }

@@ -1,5 +1,4 @@
 using Messenger.Core;
-using Messenger.Core.Models;
 using Messenger.Localization;
 using Messenger.Models;
 using Xamarin.Forms;
