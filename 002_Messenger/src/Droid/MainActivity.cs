@@ -2,11 +2,7 @@ using System;
 
 using Android.App;
 using Android.OS;
-using Android.Runtime;
-using Android.Views;
 using Android.Widget;
-using Android.Util;
-using Android.Telephony;
 using Xamarin.Forms.Platform.Android;
 using Messenger.Core;
 using Xamarin.Forms;
