@@ -2,7 +2,7 @@
 // as Android does (create with no saved state, start, resume), and is the screen. It prints the
 // shown page (visible labels; buttons, image buttons, entries, sliders and list rows numbered),
 // toasts, alerts and opened links, and takes typed input:
-//   tap N | pick N | type N TEXT | back | answer yes|no | refresh | sleep | resume | wait SECONDS
+//   tap N|LABEL | pick N|LABEL | type N TEXT | back | answer yes|no | refresh | sleep | resume | wait SECONDS
 //   | screen | quit
 using System;
 using System.Collections;
@@ -25,6 +25,7 @@ namespace Android
     {
         readonly TextWriter _Out;
         readonly Dictionary<int, Action<string>> _Actions = new Dictionary<int, Action<string>>();
+        readonly Dictionary<string, int> _Labels = new Dictionary<string, int>();
         Looper _Looper;
         FormsApplicationActivity _Activity;
 
@@ -83,7 +84,12 @@ namespace Android
                 case "tap":
                 case "pick":
                 case "type":
-                    if (words.Length > 1 && int.TryParse(words[1], out number) && _Actions.ContainsKey(number))
+                    // A tap names its item by number or by its label: tap <next>, pick English.
+                    var label = string.Join(" ", words.Skip(1));
+                    var row = _Labels.Keys.FirstOrDefault(k => k.StartsWith("row: ") && (k == "row: " + label || k.EndsWith("  " + label)));
+                    if (command != "type" && (_Labels.TryGetValue(label, out number) || row != null && _Labels.TryGetValue(row, out number)))
+                        _Actions[number](null);
+                    else if (words.Length > 1 && int.TryParse(words[1], out number) && _Actions.ContainsKey(number))
                         _Actions[number](words.Length > 2 ? words[2] : null);
                     else
                         _Out.WriteLine("No item " + (words.Length > 1 ? words[1] : ""));
@@ -127,7 +133,7 @@ namespace Android
             var until = DateTime.UtcNow.AddSeconds(3);
             do
                 Thread.Sleep(100);
-            while (DateTime.UtcNow < until && (_Looper.Pending > 0 || DateTime.UtcNow - _Looper.LastWork < TimeSpan.FromMilliseconds(400)));
+            while (DateTime.UtcNow < until && (_Looper.Pending > 0 || DateTime.UtcNow - _Looper.LastWork < TimeSpan.FromMilliseconds(700)));
             _Looper.Send(_ => _Out.Write(Screen()), null);
             _Out.Flush();
         }
@@ -139,6 +145,7 @@ namespace Android
             while (Android.Widget.Toast.Shown.TryDequeue(out toast))
                 text.AppendLine("Toast: " + toast);
             _Actions.Clear();
+            _Labels.Clear();
             var page = _Activity.CurrentPage;
             text.AppendLine("== " + (page == null ? "(nothing)" : page.GetType().Name) + " ==");
             if (page != null)
@@ -148,6 +155,13 @@ namespace Android
                 text.AppendLine(string.Format("Alert: {0}: {1} [{2}{3}]", alert.Title, alert.Message,
                     alert.Accept == null ? "" : "answer yes: " + alert.Accept + " | ", "answer no: " + alert.Cancel));
             text.AppendLine("----");
+            foreach (var line in text.ToString().Split('\n').Where(l => l.StartsWith("[")))
+            {
+                var end = line.IndexOf("] ");
+                var item = line.Substring(end + 2).Trim();
+                if (end > 0 && !_Labels.ContainsKey(item))
+                    _Labels[item] = int.Parse(line.Substring(1, end - 1));
+            }
             return text.ToString();
         }
 

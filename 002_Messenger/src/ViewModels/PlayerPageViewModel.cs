@@ -991,9 +991,9 @@ namespace Messenger.ViewModels
                 Comment = String.Format("{0} {1}", model.BookName, model.ChapterId);
                 // For Bible tracks the BookId is stored as the current book and the chapter's id as
                 // the last played Bible id.
+                SettingsManager.LastPlayedBibleId = model.Id;
                 if (SettingsManager.BookId != model.BookId)
                 {
-                    SettingsManager.LastPlayedBibleId = model.Id;
                     SettingsManager.BookId = model.BookId;
                 }
             }
@@ -1011,8 +1011,8 @@ namespace Messenger.ViewModels
         }
 
         /// <summary>
-        /// This starts the track at once and updates only the current BookId or MessageId. The last
-        /// played ids are left untouched.
+        /// This starts the track at once and, like SetMediaAsync, records it as the last played
+        /// item, so coming back to the player keeps it.
         /// </summary>
         private async Task PlayMediaAsync(AudioFileModel model)
         {
@@ -1022,6 +1022,7 @@ namespace Messenger.ViewModels
             if (model.AudioType == AudioTypeEnum.Bible)
             {
                 Comment = String.Format("{0} {1}", model.BookName, model.ChapterId);
+                SettingsManager.LastPlayedBibleId = model.Id;
                 if (SettingsManager.BookId != model.BookId)
                 {
                     SettingsManager.BookId = model.BookId;
@@ -1030,6 +1031,7 @@ namespace Messenger.ViewModels
             else if (model.AudioType == AudioTypeEnum.Message)
             {
                 Comment = model.TrackName;
+                SettingsManager.LastPlayedMessageId = model.Id;
                 if (SettingsManager.MessageId != model.Id)
                 {
                     SettingsManager.MessageId = model.Id;
@@ -1037,6 +1039,9 @@ namespace Messenger.ViewModels
             }
 
             await _SoundService.PlayAsync(Source, model.AudioType, model.Id, null, Comment, model.LocalStorageLocation != null);
+            // The callers' Pause, queued to the main thread, ran while the track loaded and set
+            // the button to "Play"; this sets it back for the track that now plays.
+            Play();
         }
 
         #region Menu Items
