@@ -225,7 +225,7 @@ namespace Messenger.Core
                             StartDownloading();
                         }
                     }
-                    else if (result == DownloadResult.Exception)
+                    else if (result == DownloadResult.Exception || result == DownloadResult.NetworkError)
                     {
                         var networkConnection = DependencyService.Get<INetworkConnection>();
                         networkConnection.CheckNetworkConnection();

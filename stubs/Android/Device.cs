@@ -86,7 +86,7 @@ namespace Android
                 case "type":
                     // A tap names its item by number or by its label: tap <next>, pick English.
                     var label = string.Join(" ", words.Skip(1));
-                    var row = _Labels.Keys.FirstOrDefault(k => k.StartsWith("row: ") && (k == "row: " + label || k.EndsWith("  " + label)));
+                    var row = _Labels.Keys.FirstOrDefault(k => k.StartsWith("row: ") && (k == "row: " + label || k.EndsWith(" " + label)));
                     if (command != "type" && (_Labels.TryGetValue(label, out number) || row != null && _Labels.TryGetValue(row, out number)))
                         _Actions[number](null);
                     else if (words.Length > 1 && int.TryParse(words[1], out number) && _Actions.ContainsKey(number))
@@ -222,9 +222,9 @@ namespace Android
                     foreach (var part in Views(view).Where(v => Shown(v, view)))
                     {
                         if (part is Label l && !string.IsNullOrEmpty(l.Text))
-                            content.Append(l.Text + "  ");
+                            content.Append(l.Text + " ");
                         else if (part is Image image && image.Source != null)
-                            content.Append(ImageName(image) + "  ");
+                            content.Append(ImageName(image) + " ");
                     }
                 text.AppendLine(string.Format("[{0}] row: {1}", Add(_ => list.NotifyRowTapped(row, cell)), content.ToString().Trim()));
                 if (view != null)
