@@ -36,7 +36,6 @@ namespace Android.OS
         readonly BlockingCollection<Action> _Queue = new BlockingCollection<Action>();
         public static Looper MainLooper { get; private set; }
         public Thread Thread { get; private set; }
-        public DateTime LastWork { get; private set; }
         public int Pending
         {
             get { return _Queue.Count; }
@@ -63,7 +62,6 @@ namespace Android.OS
                     {
                         Console.WriteLine("[main thread] " + ex);
                     }
-                    looper.LastWork = DateTime.UtcNow;
                 }
             }) { IsBackground = true, Name = "main" };
             looper.Thread.Start();

@@ -125,15 +125,15 @@ namespace Android
         }
 
         /// <summary>
-        /// Waits until the main thread has been idle for a moment (at most three seconds), then
-        /// prints the screen.
+        /// Gives the main thread a moment for what the input started, and at most three seconds
+        /// to run what it has queued and finish its animations, then prints the screen.
         /// </summary>
         void Settle()
         {
+            Thread.Sleep(700);
             var until = DateTime.UtcNow.AddSeconds(3);
-            do
-                Thread.Sleep(100);
-            while (DateTime.UtcNow < until && (_Looper.Pending > 0 || DateTime.UtcNow - _Looper.LastWork < TimeSpan.FromMilliseconds(700)));
+            while (DateTime.UtcNow < until && (_Looper.Pending > 0 || Forms.IsAnimating))
+                Thread.Sleep(50);
             _Looper.Send(_ => _Out.Write(Screen()), null);
             _Out.Flush();
         }

@@ -75,15 +75,22 @@ namespace Xamarin.Forms
 
             protected override void EnableTimer()
             {
+                IsAnimating = true;
                 _Timer = new Timer(_ => Looper.MainLooper.Post(() => SendSignals()), null, 16, 16);
             }
 
             protected override void DisableTimer()
             {
+                IsAnimating = false;
                 _Timer?.Dispose();
                 _Timer = null;
             }
         }
+
+        /// <summary>
+        /// True while an animation runs.
+        /// </summary>
+        public static bool IsAnimating { get; private set; }
 
         class PlatformServices : IPlatformServices
         {
@@ -208,6 +215,7 @@ namespace Xamarin.Forms.Platform.Android
             Application = application;
             Application.SetCurrentApplication(application);
             MessagingCenter.Subscribe<Page, AlertArguments>(this, "Xamarin.SendAlert", (page, alert) => Alert = alert);
+            Render(application.MainPage);
             if (application.MainPage is NavigationPage navigation)
             {
                 navigation.Pushed += (s, e) => ShowCurrentPage();
