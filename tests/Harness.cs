@@ -154,11 +154,11 @@ namespace Messenger.Tests
                 string screen;
                 if (_Screens.TryTake(out screen, 4000))
                 {
-                    if (Environment.GetEnvironmentVariable("SHOW_SCREENS") != null)
-                        Console.Error.WriteLine(screen);
                     Screen = screen;
                     if (shows(screen))
                         return screen;
+                    if (_Screens.Count == 0)
+                        _Process.StandardInput.WriteLine("screen");
                 }
                 else
                     _Process.StandardInput.WriteLine("screen");
@@ -245,8 +245,10 @@ namespace Messenger.Tests
             Screen("tap Continue without signing up");
             Screen("tap Select a language");
             Screen("pick English");
-            for (var i = 0; i < 50 && !Screen("screen").Contains("Message 1"); i++)
+            var screen = "";
+            for (var i = 0; i < 20 && !(screen = Screen("screen")).Contains("Message 1"); i++)
                 Thread.Sleep(200);
+            Assert.True(screen.Contains("Message 1"), "The app in this process loads no message:\n" + screen);
         }
 
         /// <summary>
