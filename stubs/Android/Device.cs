@@ -86,7 +86,7 @@ namespace Android
                 case "type":
                     // A tap names its item by number or by its label: tap <next>, pick English.
                     var label = string.Join(" ", words.Skip(1));
-                    var row = _Labels.Keys.FirstOrDefault(k => k.StartsWith("row: ") && (k == "row: " + label || k.EndsWith(" " + label)));
+                    var row = _Labels.Keys.FirstOrDefault(k => k.StartsWith("row: ") && (k + " ").Contains(" " + label + " "));
                     if (command != "type" && (_Labels.TryGetValue(label, out number) || row != null && _Labels.TryGetValue(row, out number)))
                         _Actions[number](null);
                     else if (words.Length > 1 && int.TryParse(words[1], out number) && _Actions.ContainsKey(number))
