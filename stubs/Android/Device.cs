@@ -143,7 +143,7 @@ namespace Android
             var text = new StringBuilder();
             string toast;
             while (Android.Widget.Toast.Shown.TryDequeue(out toast))
-                text.AppendLine("Toast: " + toast);
+                text.AppendLine(toast.StartsWith("Link opened: ") ? toast : "Toast: " + toast);
             _Actions.Clear();
             _Labels.Clear();
             var page = _Activity.CurrentPage;

@@ -162,7 +162,7 @@ namespace Xamarin.Forms
 
             public void OpenUriAction(Uri uri)
             {
-                Android.Widget.Toast.Shown.Enqueue("[link opened] " + uri);
+                Android.Widget.Toast.Shown.Enqueue("Link opened: " + uri);
             }
 
             public void StartTimer(TimeSpan interval, Func<bool> callback)
