@@ -125,7 +125,7 @@ namespace Android.Content.Res
 {
     public class Resources
     {
-        public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics { WidthPixels = 1080, HeightPixels = 1920, Density = 3 };
+        public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics { WidthPixels = 1080, Density = 3 };
 
         public Android.Graphics.Color GetColor(int id)
         {
@@ -139,7 +139,6 @@ namespace Android.Util
     public class DisplayMetrics
     {
         public int WidthPixels { get; set; }
-        public int HeightPixels { get; set; }
         public float Density { get; set; }
     }
 }
@@ -193,7 +192,6 @@ namespace Android.App
         public string Label { get; set; }
         public string Icon { get; set; }
         public string Theme { get; set; }
-        public bool MainLauncher { get; set; }
         public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
         public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
     }

@@ -23,21 +23,19 @@ namespace Xamarin.Forms
 
     public static class Forms
     {
-        public static bool IsInitialized { get; private set; }
-        public static AndroidTitleBarVisibility TitleBarVisibility { get; private set; }
-
         public static void Init(Android.Content.Context activity, Bundle bundle)
         {
             Device.PlatformServices = new PlatformServices();
             Device.Info = new PhoneInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
-            IsInitialized = true;
         }
 
+        /// <summary>
+        /// The device's screen has no title bar to hide.
+        /// </summary>
         public static void SetTitleBarVisibility(AndroidTitleBarVisibility visibility)
         {
-            TitleBarVisibility = visibility;
         }
 
         class PhoneInfo : DeviceInfo

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
@@ -96,7 +97,7 @@ namespace Messenger.ViewModels
                 IsBusy = true;
                 var languageId = SettingsManager.LanguageId;
                 var files = await AudioDataRepository.ListAudioFilesAsync(languageId, AudioTypeEnum.Message);
-                Messages = new ObservableCollection<ProgressModel>((files ?? Enumerable.Empty<AudioFileModel>().ToList()).Select(f => new ProgressModel
+                Messages = new ObservableCollection<ProgressModel>((files ?? new List<AudioFileModel>()).Select(f => new ProgressModel
                 {
                     Id = f.Id,
                     Name = f.TrackName,
