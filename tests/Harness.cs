@@ -242,13 +242,20 @@ namespace Messenger.Tests
             HttpClient.DefaultProxy = new WebProxy(server.Proxy);
             _Device = new AndroidDevice(Output);
             _Device.Launch(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"));
-            Screen("tap Continue without signing up");
-            Screen("tap Select a language");
-            Screen("pick English");
-            var screen = "";
-            for (var i = 0; i < 20 && !(screen = Screen("screen")).Contains("Message 1"); i++)
-                Thread.Sleep(200);
-            Assert.True(screen.Contains("Message 1"), "The app in this process loads no message:\n" + screen);
+            Until("tap Continue without signing up", "== LanguagePage ==");
+            Until("tap Select a language", "row: English");
+            Until("pick English", "Message 1");
+        }
+
+        /// <summary>
+        /// Runs the line of input, then looks again until the screen shows the text.
+        /// </summary>
+        static void Until(string line, string expect)
+        {
+            var screen = Screen(line);
+            for (var i = 0; i < 20 && !screen.Contains(expect); i++)
+                screen = Screen("screen");
+            Assert.True(screen.Contains(expect), $"The app in this process shows no \"{expect}\":\n{screen}");
         }
 
         /// <summary>

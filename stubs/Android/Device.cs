@@ -87,10 +87,10 @@ namespace Android
                     // A tap names its item by number or by its label: tap <next>, pick English.
                     var label = string.Join(" ", words.Skip(1));
                     var row = _Labels.Keys.FirstOrDefault(k => k.StartsWith("row: ") && (k + " ").Contains(" " + label + " "));
-                    if (command != "type" && (_Labels.TryGetValue(label, out number) || row != null && _Labels.TryGetValue(row, out number)))
-                        _Actions[number](null);
-                    else if (words.Length > 1 && int.TryParse(words[1], out number) && _Actions.ContainsKey(number))
+                    if (words.Length > 1 && int.TryParse(words[1], out number) && _Actions.ContainsKey(number))
                         _Actions[number](words.Length > 2 ? words[2] : null);
+                    else if (command != "type" && (_Labels.TryGetValue(label, out number) || row != null && _Labels.TryGetValue(row, out number)))
+                        _Actions[number](null);
                     else
                         _Out.WriteLine("No item " + (words.Length > 1 ? words[1] : ""));
                     break;
