@@ -5,7 +5,6 @@
 //   tap N|LABEL | pick N|LABEL | type N TEXT | back | answer yes|no | refresh | sleep | resume | wait SECONDS
 //   | screen | quit
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -203,11 +203,6 @@ namespace Xamarin.Forms.Platform.Android
         public Application Application { get; private set; }
         public AlertArguments Alert { get; set; }
 
-        protected override void OnCreate(Bundle savedInstanceState)
-        {
-            base.OnCreate(savedInstanceState);
-        }
-
         protected void LoadApplication(Application application)
         {
             Application = application;
