@@ -314,10 +314,12 @@ namespace Messenger.Core
             catch (DatabaseException dbErr)
             {
                 ExceptionManager.ProcessException(new Exception("Database error occurred", dbErr));
+                StartDownloading();
             }
             catch (FileSystemException fErr)
             {
                 ExceptionManager.ProcessException(new Exception("Cannot save file. File System problem occurred", fErr));
+                StartDownloading();
             }
         }
 

@@ -39,14 +39,14 @@ namespace Messenger.Core
         {
             try
             {
-                var client = new HttpClient(new NativeMessageHandler());
+                using var client = new HttpClient(new NativeMessageHandler());
                 // Responses larger than 256000 bytes make the read fail instead of being
                 // truncated, so very long lists need this raised.
                 client.MaxResponseContentBufferSize = 256000;
 
                 string requestUri = string.Format("{0}{1}", _ApiUrl, "ListLanguages");
 
-                var response = await client.GetAsync(new Uri(requestUri));
+                using var response = await client.GetAsync(new Uri(requestUri));
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -72,14 +72,14 @@ namespace Messenger.Core
         {
             try
             {
-                var client = new HttpClient(new NativeMessageHandler());
+                using var client = new HttpClient(new NativeMessageHandler());
                 client.MaxResponseContentBufferSize = 256000;
 
                 string requestUri = string.Format("{0}{1}", _ApiUrl, "ListLanguages");
 
                 // Blocks the calling thread on Result; calling this from a thread that the awaited
                 // continuation needs can deadlock.
-                var response = client.GetAsync(new Uri(requestUri)).Result;
+                using var response = client.GetAsync(new Uri(requestUri)).Result;
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -137,7 +137,7 @@ namespace Messenger.Core
 
                 RegisterUserModel user = new RegisterUserModel();
 
-                var client = new HttpClient(new NativeMessageHandler());
+                using var client = new HttpClient(new NativeMessageHandler());
                 client.MaxResponseContentBufferSize = 256000;
 
                 // Only the first and last words are used, so "Ann Marie Lee" sends "Ann" and "Lee"
@@ -162,9 +162,9 @@ namespace Messenger.Core
 
                 // The fields travel in the URL path, not the body; the serialized json above is
                 // not sent.
-                string requestUri = string.Format("{0}{1}/{2}/{3}/{4}", _ApiUrl, "AddEmail", user.FirstName, user.LastName, user.Email);
+                string requestUri = string.Format("{0}{1}/{2}/{3}/{4}", _ApiUrl, "AddEmail", Uri.EscapeDataString(user.FirstName ?? ""), Uri.EscapeDataString(user.LastName), Uri.EscapeDataString(user.Email));
 
-                var response = await client.PostAsync(requestUri, null);
+                using var response = await client.PostAsync(requestUri, null);
 
             }
             catch (Exception ex)
@@ -178,7 +178,7 @@ namespace Messenger.Core
         {
             try
             {
-                var client = new HttpClient(new NativeMessageHandler());
+                using var client = new HttpClient(new NativeMessageHandler());
                 client.MaxResponseContentBufferSize = 256000;
 
                 List<AudioFileModel> models = new List<AudioFileModel>();
@@ -189,7 +189,7 @@ namespace Messenger.Core
                     // "1" for messages.
                     string requestUri = string.Format("{0}{1}/{2}/{3}", _ApiUrl, "ListAudio", languageId, "0");
 
-                    var response = await client.GetAsync(new Uri(requestUri));
+                    using var response = await client.GetAsync(new Uri(requestUri));
 
                     if (response.IsSuccessStatusCode)
                     {
@@ -197,6 +197,11 @@ namespace Messenger.Core
 
                         models = JsonConvert.DeserializeObject<List<AudioFileModel>>(json);
 
+                    }
+                    else
+                    {
+                        Core.Exceptions.ExceptionManager.ProcessException("Unable to retrieve audio data from api");
+                        return null;
                     }
 
                     // Book numbers start at zero and only grow when the book name changes, so the
@@ -237,7 +242,7 @@ namespace Messenger.Core
                     // Audio Type in for Messages
                     string requestUri = string.Format("{0}{1}/{2}/{3}", _ApiUrl, "ListAudio", languageId, "1");
 
-                    var response = await client.GetAsync(new Uri(requestUri));
+                    using var response = await client.GetAsync(new Uri(requestUri));
 
                     if (response.IsSuccessStatusCode)
                     {
@@ -245,6 +250,11 @@ namespace Messenger.Core
 
                         models = JsonConvert.DeserializeObject<List<AudioFileModel>>(json);
 
+                    }
+                    else
+                    {
+                        Core.Exceptions.ExceptionManager.ProcessException("Unable to retrieve audio data from api");
+                        return null;
                     }
 
                     // Message tracks are labelled from 1 in list order, e.g. the third track

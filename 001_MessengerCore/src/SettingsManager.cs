@@ -70,9 +70,7 @@ namespace Messenger.Core
 			}
 			set
 			{
-				// Unlike LanguageId and ChapterId, this calls ToString on the value, so assigning
-				// null throws NullReferenceException instead of storing null.
-				SettingsRepository.SetSettingValue(DEF_SettingsKey_SelectedBookId, value.ToString());
+				SettingsRepository.SetSettingValue(DEF_SettingsKey_SelectedBookId, value);
 			}
 		}
 
@@ -102,8 +100,7 @@ namespace Messenger.Core
 			}
 			set
 			{
-				// Calls ToString on the value, so assigning null throws NullReferenceException.
-				SettingsRepository.SetSettingValue(DEF_SettingsKey_SelectedMessageId, value.ToString());
+				SettingsRepository.SetSettingValue(DEF_SettingsKey_SelectedMessageId, value);
 			}
 		}
 

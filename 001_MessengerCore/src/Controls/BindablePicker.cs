@@ -1,6 +1,7 @@
 namespace Messenger.Core.Controls
 {
 	using System.Collections;
+	using System.Linq;
 	using System.Reflection;
 	using Xamarin.Forms;
 
@@ -14,10 +15,9 @@ namespace Messenger.Core.Controls
         public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create<BindablePicker, IEnumerable>(o => o.ItemsSource, default(IEnumerable), propertyChanged: OnItemsSourceChanged);
         public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create<BindablePicker, object>(o => o.SelectedItem, null, defaultBindingMode: BindingMode.TwoWay, propertyChanged: OnSelectedItemChanged);
         /// <summary>
-        /// Because this field is static, every BindablePicker shares it. OnSelectedIndexChanged
-        /// searches whichever ItemsSource was set last on any picker.
+        /// This picker's own ItemsSource, which OnSelectedIndexChanged searches.
         /// </summary>
-        private static IEnumerable itemSource;
+        private IEnumerable itemSource;
 
         public BindablePicker()
         {
@@ -56,7 +56,7 @@ namespace Messenger.Core.Controls
         {
             var picker = bindable as BindablePicker;
             picker.Items.Clear();
-            itemSource = newvalue;
+            picker.itemSource = newvalue;
             if (newvalue != null)
             {
                 foreach (var item in newvalue)
@@ -89,7 +89,7 @@ namespace Messenger.Core.Controls
 
             if (string.IsNullOrEmpty(DisplayMember))
             {
-                SelectedItem = this.Items[this.SelectedIndex];
+                SelectedItem = itemSource.Cast<object>().ElementAt(this.SelectedIndex);
             }
             else
             {

@@ -56,7 +56,7 @@ namespace Messenger.Core.Controls
         /// </summary>
         public static BindableProperty LongPressCommandProperty =
             BindableProperty.Create(
-                "LongPressCommand", typeof(ICommand), typeof(IconButton), null);
+                "LongPressCommand", typeof(ICommand), typeof(GridEx), null);
 
         public ICommand LongPressCommand
         {
@@ -66,7 +66,7 @@ namespace Messenger.Core.Controls
 
         public static BindableProperty ClickCommandProperty =
                 BindableProperty.Create(
-                "ClickCommand", typeof(ICommand), typeof(ImageButton), null);
+                "ClickCommand", typeof(ICommand), typeof(GridEx), null);
 
         public ICommand ClickCommand
         {
@@ -76,7 +76,7 @@ namespace Messenger.Core.Controls
 
         public static BindableProperty CommandParameterProperty =
             BindableProperty.Create(
-                "CommandParameter", typeof(string), typeof(ImageButton), null);
+                "CommandParameter", typeof(string), typeof(GridEx), null);
 
         public string CommandParameter
         {

@@ -72,7 +72,7 @@ namespace Messenger.Core.Controls
         /// </summary>
         public static BindableProperty LongPressCommandProperty =
             BindableProperty.Create(
-                "LongPressCommand", typeof(ICommand), typeof(IconButton), null);
+                "LongPressCommand", typeof(ICommand), typeof(ImageButton), null);
 
         public ICommand LongPressCommand
         {

@@ -5,15 +5,14 @@ using Xamarin.Forms;
 namespace Messenger.Core.Converters
 {
     /// <summary>
-    /// Non-bool input returns null instead of a value. ConvertBack throws, so this converter only
-    /// suits one-way bindings.
+    /// Null or non-bool input returns null instead of a value. ConvertBack throws, so this
+    /// converter only suits one-way bindings.
     /// </summary>
     public class BooleanInverterConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // A null value fails here with NullReferenceException before the type check.
-            if (value.GetType() != typeof(Boolean))
+            if (value == null || value.GetType() != typeof(Boolean))
             {
                 return null;
             }

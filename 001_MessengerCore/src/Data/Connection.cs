@@ -38,13 +38,14 @@ namespace Messenger.Core.Data
 
         /// <summary>
         /// Dropping first and then rerunning setup leaves the three tables present but empty, and
-        /// it replaces the shared connection with a new one.
+        /// it replaces the shared connection with a new one, closing the old.
         /// </summary>
         public static void ClearCache()
         {
             Database.DropTable<SettingsModel>();
             Database.DropTable<LanguageModel>();
             Database.DropTable<AudioFileModel>();
+            Database.Close();
             SetupDBConnection();
         }
     }

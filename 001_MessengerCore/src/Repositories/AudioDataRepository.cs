@@ -232,10 +232,20 @@ namespace Messenger.Core.Repositories
                     if (apiData != null && apiData.Count > 0)
                     {
                         // Deletes only the rows for this language and type. Other languages and
-                        // types stay cached.
+                        // types stay cached. A downloaded file stays listed: its fresh row takes
+                        // over the local storage location, and a row the reply no longer holds is
+                        // kept until its download is removed.
                         foreach (var m in localData)
                         {
-                            Connection.Database.Delete(m);
+                            var fresh = apiData.FirstOrDefault(a => a.Id == m.Id);
+                            if (fresh != null)
+                            {
+                                fresh.LocalStorageLocation = m.LocalStorageLocation;
+                            }
+                            if (m.LocalStorageLocation == null)
+                            {
+                                Connection.Database.Delete(m);
+                            }
                         }
 
                         localData.Clear();
