@@ -10,6 +10,8 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Android;
 using Android.OS;
+using Messenger.Core.Interfaces;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Messenger.Tests
@@ -171,7 +173,12 @@ namespace Messenger.Tests
         /// </summary>
         public int Item(string text)
         {
-            var line = Screen.Split('\n').First(l => l.StartsWith("[") && l.Contains(text));
+            return ItemOn(Screen, text);
+        }
+
+        public static int ItemOn(string screen, string text)
+        {
+            var line = screen.Split('\n').First(l => l.StartsWith("[") && l.Contains(text));
             return int.Parse(Regex.Match(line, @"^\[(\d+)\]").Groups[1].Value);
         }
 
@@ -225,6 +232,16 @@ namespace Messenger.Tests
     }
 
     /// <summary>
+    /// The device's network state, which a test switches off.
+    /// </summary>
+    public class Network : INetworkConnection
+    {
+        public bool IsConnected { get; set; } = true;
+
+        public void CheckNetworkConnection() { }
+    }
+
+    /// <summary>
     /// The app started in this process, through MainActivity on the device stand-in, with its
     /// first run done; rule tests use its platform services and repositories.
     /// </summary>
@@ -232,6 +249,7 @@ namespace Messenger.Tests
     {
         static AndroidDevice _Device;
         static readonly StringWriter Output = new StringWriter();
+        public static readonly Network Network = new Network();
 
         public static void Start(ContentServer server)
         {
@@ -240,6 +258,7 @@ namespace Messenger.Tests
             Environment.SetEnvironmentVariable("HOME", Built.NewFolder());
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify));
             HttpClient.DefaultProxy = new WebProxy(server.Proxy);
+            DependencyService.RegisterSingleton<INetworkConnection>(Network);
             _Device = new AndroidDevice(Output);
             _Device.Launch(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"));
             Until("tap Continue without signing up", "== LanguagePage ==");
@@ -250,12 +269,13 @@ namespace Messenger.Tests
         /// <summary>
         /// Runs the line of input, then looks again until the screen shows the text.
         /// </summary>
-        static void Until(string line, string expect)
+        public static string Until(string line, string expect)
         {
             var screen = Screen(line);
             for (var i = 0; i < 20 && !screen.Contains(expect); i++)
                 screen = Screen("screen");
             Assert.True(screen.Contains(expect), $"The app in this process shows no \"{expect}\":\n{screen}");
+            return screen;
         }
 
         /// <summary>

@@ -124,22 +124,27 @@ namespace Messenger.Tests
         {
             using (var phone = new Phone(_Server).Install())
             {
-                phone.Do("tap <next>", "Message 2");
-                phone.Do("tap <download>", "== MyAudioPage ==");
-                phone.WaitFor("Message 2 <delete>");
-                phone.Do("pick Message 2 <delete>", "== PlayerPage ==");
-                Assert.DoesNotContain("<download>", phone.WaitFor("Pause"));
-
                 phone.Do("tap <nextList>", "row: Message 3 <download>");
                 phone.Do($"tap {phone.Item("Message 1") + 1}", "%");
                 phone.Do($"tap {phone.Item("Message 3") + 1}", Phone.Row("Message 3", "<cancel>"), "Message 3 queued");
                 Assert.True(Phone.Row("Message 1", "<cancel>")(phone.Screen));
                 phone.Do($"tap {phone.Item("Message 1") + 1}", "Message 1 <download>");
                 phone.WaitFor("Message 3 <downloaded>");
+                Assert.Contains("<download>", phone.Do("tap <Ret>", "== PlayerPage =="));
 
-                phone.Do("tap <Ret>", "== PlayerPage ==");
+                phone.Do("tap <next>", "Message 2");
+                phone.Do("tap <download>", "== MyAudioPage ==");
+                phone.WaitFor("Message 2 <delete>");
+                phone.Do("pick Message 2 <delete>", "== PlayerPage ==");
+                Assert.DoesNotContain("<download>", phone.WaitFor("Pause"));
+
                 phone.Do("tap <menu>", "row: <headphonesPad> My Audio");
                 phone.Do("pick My Audio", "Message 3 <delete>");
+                phone.Do($"tap {phone.Item("Message 3") + 1}", "Alert: Delete message");
+                phone.Do("answer yes", "== MyAudioPage ==");
+                Assert.DoesNotContain("<download>", phone.Do("tap <Ret>", "== PlayerPage =="));
+                phone.Do("tap <menu>", "row: <headphonesPad> My Audio");
+                phone.Do("pick My Audio", "Message 2 <delete>");
                 phone.Do($"tap {phone.Item("Message 2") + 1}", "Alert: Delete message");
                 Assert.False(Phone.Row("Message 2", "<delete>")(phone.Do("answer yes", "== MyAudioPage ==")));
                 Assert.False(File.Exists(Path.Combine(phone.Data, "Documents", "engm2.wav")));
@@ -188,6 +193,7 @@ namespace Messenger.Tests
             Assert.Empty(Core.Data.Connection.Database.Table<Models.LanguageModel>().ToList());
             Assert.False(Core.SettingsManager.CompletedFirstRun);
             InProcessApp.OnMainThread(() => Core.SettingsManager.CompletedFirstRun = true);
+            InProcessApp.OnMainThread(() => Core.SettingsManager.LanguageId = "eng");
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Android.Widget;
+using Messenger.Controls;
 using Messenger.Core;
 using Messenger.Core.Data;
 using Messenger.Core.Interfaces;
@@ -70,19 +71,27 @@ namespace Messenger.Tests
         }
 
         [Fact]
-        public async Task MessageListsAreFetchedAgainAfterThirtyDays()
+        public async Task MessageListsAreFetchedAgainAfterThirtyDaysAndKeepTheirDownloads()
         {
             await AudioDataRepository.ListAudioFilesAsync("spa", AudioTypeEnum.Message);
+            await AudioDataRepository.SaveAudioLocalData("spam2", "/saved/spam2");
             var stale = new AudioFileModel { Id = "spaold", LanguageId = "spa", AudioType = AudioTypeEnum.Message, TrackName = "Old" };
+            var downloadedStale = new AudioFileModel { Id = "spagone", LanguageId = "spa", AudioType = AudioTypeEnum.Message, LocalStorageLocation = "/saved/spagone" };
+            Connection.Database.InsertOrReplace(downloadedStale);
             foreach (var (age, refreshed) in new[] { (30, false), (31, true) })
             {
                 Connection.Database.InsertOrReplace(stale);
                 SettingsManager.LastMessageListUpdate = DateTime.Today.AddDays(-age);
                 var messages = await AudioDataRepository.ListAudioFilesAsync("spa", AudioTypeEnum.Message);
                 Assert.Equal(refreshed, !messages.Any(m => m.Id == "spaold"));
-                Assert.Contains(messages, m => m.Id == "spam2");
+                Assert.Contains(messages, m => m.Id == "spam2" && m.LocalStorageLocation == "/saved/spam2");
                 Connection.Database.Delete(stale);
             }
+            Assert.Equal(new[] { "spagone", "spam2" }, AudioDataRepository.ListLocalMessages("spa").Select(m => m.Id).OrderBy(id => id));
+            var downloaded = Connection.Database.Find<AudioFileModel>("spam2");
+            downloaded.LocalStorageLocation = null;
+            Connection.Database.Update(downloaded);
+            Connection.Database.Delete(downloadedStale);
         }
 
         /// <summary>
@@ -229,6 +238,41 @@ namespace Messenger.Tests
                 Assert.False(DownloadManager.Instance.IsFileInProgress(id("c")));
                 Assert.Equal(2, downloads.Started.Count);
             });
+        }
+
+        [Fact]
+        public void OfflineStepsWithNothingToPlayWarnAndLeaveThePlayerIdle()
+        {
+            InProcessApp.Network.IsConnected = false;
+            try
+            {
+                Assert.DoesNotContain("(busy)", InProcessApp.Until("tap <next>", "No data connection available"));
+                var screen = InProcessApp.Until("tap Play", "Pause");
+                Assert.DoesNotContain("(busy)", InProcessApp.Until($"type {Phone.ItemOn(screen, "slider:")} 3723", "No data connection available"));
+                InProcessApp.Until("tap Bible", "Matthew");
+                Assert.DoesNotContain("(busy)", InProcessApp.Until("tap <next>", "Warning: Please check your internet connection"));
+                InProcessApp.Until("tap <rewind>", "Alert: No Audio");
+                Assert.DoesNotContain("(busy)", InProcessApp.Screen("answer no"));
+            }
+            finally
+            {
+                InProcessApp.Network.IsConnected = true;
+                InProcessApp.Until("tap Messages", "Message");
+            }
+        }
+
+        [Fact]
+        public void TheMiniPlayerStopsWithItsPage()
+        {
+            MiniPlayerViewModel player = null;
+            InProcessApp.OnMainThread(() => App.NavigateTo("MyAudio"));
+            InProcessApp.Until("screen", "== MyAudioPage ==");
+            InProcessApp.OnMainThread(() => player = (MiniPlayerViewModel)((StackLayout)((ContentPage)App.NavPage.CurrentPage).Content).Children.OfType<MiniPlayer>().Single().BindingContext);
+            InProcessApp.Until("back", "== PlayerPage ==");
+            var changes = 0;
+            player.PropertyChanged += (s, e) => changes++;
+            Thread.Sleep(2500);
+            Assert.Equal(0, changes);
         }
 
         [Fact]

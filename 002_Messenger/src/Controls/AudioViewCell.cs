@@ -7,7 +7,7 @@ namespace Messenger.Controls
 {
 	/// <summary>
 	/// Row cell for one ProgressModel. The constructor builds an empty grid, and the children are
-	/// added each time the binding context changes.
+	/// built anew each time the binding context changes.
 	/// </summary>
 	public class AudioViewCell : ViewCell
 	{
@@ -27,6 +27,7 @@ namespace Messenger.Controls
 			{
 				return;
 			}
+			gridView.Children.Clear();
 
 			var model = (ProgressModel) BindingContext;
 			if (model == null)

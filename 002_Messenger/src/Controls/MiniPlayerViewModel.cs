@@ -105,13 +105,13 @@ namespace Messenger.Controls
                            
                           
 
-                            // Zero duration: web streams show a fixed 70, other files show 0,
+                            // Zero duration: web streams show a fixed 0.7, other files show 0,
                             // avoiding a division by zero.
                             if (duration2 == 0)
                             {
                                 if(_SoundService.CurrentFile.AudioType == AudioTypeEnum.WebStreaming)
                                 {
-                                    CurrentLocationPercentage = 70;
+                                    CurrentLocationPercentage = 0.7;
                                     duration2 = 100;
                                 }
                                 else
@@ -141,6 +141,12 @@ namespace Messenger.Controls
 
 
 
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            _TimeUpdateTimer?.Dispose();
+        }
 
         string _TrackName;
 

@@ -17,7 +17,15 @@ namespace Messenger.Droid
         public CultureInfo GetCurrentCultureInfo()
 		{
             // Java locale text uses an underscore, as in en_US; CultureInfo needs en-US.
-            return new CultureInfo(Java.Util.Locale.Default.ToString().Replace("_", "-"));
+            try
+            {
+                return new CultureInfo(Java.Util.Locale.Default.ToString().Replace("_", "-"));
+            }
+            catch (CultureNotFoundException)
+            {
+                // A locale that names no .NET culture, such as sr_RS_#Latn, gets the English texts.
+                return new CultureInfo("en");
+            }
 		
         }
 	}

@@ -248,7 +248,7 @@ namespace Messenger.ViewModels
                 _IsLoadingData = true;
 
                 // Handlers are detached during the reload and attached again after Messages is
-                // replaced. Events in that window are not applied.
+                // replaced, or after a failed load. Events in that window are not applied.
                 DownloadManager.Instance.FileDownloaded -= Instance_FileDownloaded;
                 DownloadManager.Instance.ProgressChanged -= Instance_ProgressChanged;
 
@@ -347,6 +347,8 @@ namespace Messenger.ViewModels
             catch (Exception ex)
             {
                 ProcessException(new Exception("Initialization page problem occurred", ex));
+                DownloadManager.Instance.FileDownloaded += Instance_FileDownloaded;
+                DownloadManager.Instance.ProgressChanged += Instance_ProgressChanged;
             }
             finally
             {
@@ -387,6 +389,8 @@ namespace Messenger.ViewModels
                     // progress.
                     if(Device.OS != TargetPlatform.WinPhone)
                         Messages.Remove(message);
+                    NotifyPropertyChanged("HasMessages");
+                    NotifyPropertyChanged("EmptyMessage");
 
                 }
                 else
@@ -419,9 +423,9 @@ namespace Messenger.ViewModels
         {
             base.Rebind();
 
-            // RetrieveData is async void, so Task.Run only starts it. Its exceptions are handled
-            // inside.
-            Task.Run(() => { RetrieveData(); });
+            // RetrieveData is async void, so this only starts it, on the page's thread, which the
+            // bound list and its loading guard belong to. Its exceptions are handled inside.
+            RetrieveData();
         }
 
         public override void Dispose()

@@ -111,7 +111,10 @@ namespace Messenger.ViewModels
                         Pause();
                         var nextTrack = GetNextTrack();
                         if (nextTrack == null || String.IsNullOrEmpty(nextTrack.TrackUrl))
+                        {
+                            IsBusy = false;
                             return;
+                        }
 
                         CurrentLocationSeconds = 0;
 
@@ -1246,7 +1249,10 @@ namespace Messenger.ViewModels
                     IsBusy = true;
                     var prevTrack = GetPreviousTrack();
                     if (prevTrack == null)
+                    {
+                        IsBusy = false;
                         return;
+                    }
 
                     if (_SoundService.IsPlaying)
                     {
@@ -1287,10 +1293,12 @@ namespace Messenger.ViewModels
                         nextTrack = GetNextTrack();
                     }
 
-                    // A track without a URL is treated as no track. Returning here leaves IsBusy
-                    // set to true.
+                    // A track without a URL is treated as no track.
                     if (nextTrack == null || String.IsNullOrEmpty(nextTrack.TrackUrl))
+                    {
+                        IsBusy = false;
                         return;
+                    }
 
                     // When audio is playing, switch and keep playing. Otherwise only load the
                     // track, so a paused player stays paused.
@@ -1349,7 +1357,10 @@ namespace Messenger.ViewModels
                     }
 
                     if (prevTrack == null || String.IsNullOrEmpty(prevTrack.TrackUrl))
+                    {
+                        IsBusy = false;
                         return;
+                    }
 
                     if (_SoundService.IsPlaying)
                     {
@@ -1466,8 +1477,10 @@ namespace Messenger.ViewModels
         private void Instance_FileDownloaded(object sender, DownloadEventArgs e)
         {
             DownloadedFiles = null;
-            // Only a finished download (100 percent) marks the current file as local. Any other
-            // progress report marks it as not local.
+            if (_SoundService.CurrentFile == null || _SoundService.CurrentFile.SourceId != e.Id)
+                return;
+            // Only a finished download (100 percent) of the current file marks it as local. Any
+            // other report of it marks it as not local.
             if (e.Percent == 100)
             {
                 _SoundService.CurrentFile.IsLocal = true;
@@ -1482,9 +1495,10 @@ namespace Messenger.ViewModels
 
         private void Instance_FileDeleted(object sender, DownloadEventArgs e)
         {
-            // After a delete the current file streams again, so the download button can show and
-            // the downloaded list must be reloaded.
-            _SoundService.CurrentFile.IsLocal = false;
+            // After a delete of the current file it streams again, so the download button can
+            // show; after any delete the downloaded list must be reloaded.
+            if (_SoundService.CurrentFile != null && _SoundService.CurrentFile.SourceId == e.Id)
+                _SoundService.CurrentFile.IsLocal = false;
             DownloadedFiles = null;
             NotifyPropertyChanged("IsDownloadVisible");
         }
