@@ -225,7 +225,7 @@ namespace Android
                         else if (part is Image image && image.Source != null)
                             content.Append(ImageName(image) + " ");
                     }
-                text.AppendLine(string.Format("[{0}] row: {1}", Add(_ => list.NotifyRowTapped(row, cell)), content.ToString().Trim()));
+                text.AppendLine(string.Format("[{0}] row: {1}", Add(_ => list.NotifyRowTapped(row)), content.ToString().Trim()));
                 if (view != null)
                     foreach (var button in Views(view).OfType<Button>().Where(b => Shown(b, view)))
                         text.AppendLine(string.Format("[{0}]   {1} in the row above", Add(_ => ((IButtonController)button).SendClicked()), string.IsNullOrEmpty(button.Text) ? "(button)" : button.Text));
