@@ -97,12 +97,9 @@ namespace Messenger.Tests
         /// <summary>
         /// A file service whose downloads the test moves on, and a network the test switches.
         /// </summary>
-        class Downloads : IFileService, INetworkConnection
+        class Downloads : Network, IFileService
         {
             public readonly List<(string Id, Func<string, int, bool> Progress, Action<DownloadResult, string, string> Done)> Started = new List<(string, Func<string, int, bool>, Action<DownloadResult, string, string>)>();
-            public bool IsConnected { get; set; } = true;
-
-            public void CheckNetworkConnection() { }
 
             public void DownloadFileAsync<T>(string url, T id, Func<T, int, bool> progressChanged, Action<DownloadResult, T, string> downloadCompleted)
             {
