@@ -27,14 +27,12 @@ namespace Messenger.Core.Exceptions
         /// </summary>
         public static void ProcessException(string ExceptionString)
         {
-            Exception ex = new Exception(ExceptionString);
-            ProcessException(ex);
+            ProcessException(new Exception(ExceptionString));
         }
 
         public static void ProcessException(string ExceptionString, Exception ex)
         {
-            Exception ex2 = new Exception(ExceptionString);
-            ProcessException(ex2);
+            ProcessException(new Exception(ExceptionString));
         }
 
         public static void ProcessWarning(string message, object context)

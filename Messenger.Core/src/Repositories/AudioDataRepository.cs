@@ -260,8 +260,7 @@ namespace Messenger.Core.Repositories
                     }
                     else
                     {
-                        var models = await ApiRepository.ListAudioFilesAsync(languageId, audioType);
-                        localData = models;
+                        localData = await ApiRepository.ListAudioFilesAsync(languageId, audioType);
                     }
 
                     foreach (var m in localData)

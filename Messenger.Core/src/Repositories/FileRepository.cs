@@ -20,8 +20,7 @@ namespace Messenger.Core.Repositories
         {
             try
             {
-                var res = await DependencyService.Get<IFileService>().WriteFileAsync(id, data);
-                return res;
+                return await DependencyService.Get<IFileService>().WriteFileAsync(id, data);
             }
             catch (Exception ex)
             {

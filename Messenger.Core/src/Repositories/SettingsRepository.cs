@@ -21,9 +21,7 @@ namespace Messenger.Core.Repositories
         public static SettingsModel GetSetting(string settingName)
         {
             // Returns null when no row has this key; callers must check for it.
-            var model = Connection.Database.Table<SettingsModel>().Where(x => x.Key == settingName).FirstOrDefault();
-            
-            return model;
+            return Connection.Database.Table<SettingsModel>().Where(x => x.Key == settingName).FirstOrDefault();
         }
 
         /// <summary>

@@ -89,16 +89,12 @@ namespace Messenger.Controls
                             
                             // Nothing to show without a service and a current file, so the tick
                             // leaves all properties unchanged.
-                            if (_SoundService != null && _SoundService.CurrentFile != null)
-                            {
-                                var duration = _SoundService.CurrentFile.Duration;
-                            }
-                            else
+                            if (_SoundService == null || _SoundService.CurrentFile == null)
                                 return;
 
                             IsPlaying = _SoundService.IsPlaying;
                             IsMessagesTextVisible = _SoundService.CurrentFile.AudioType == AudioTypeEnum.Message;
-                            var duration2 = _SoundService.CurrentFile.Duration.TotalSeconds;
+                            var duration = _SoundService.CurrentFile.Duration.TotalSeconds;
 
                             var time = _SoundService.CurrentTime;
 
@@ -107,12 +103,12 @@ namespace Messenger.Controls
 
                             // Zero duration: web streams show a fixed 0.7, other files show 0,
                             // avoiding a division by zero.
-                            if (duration2 == 0)
+                            if (duration == 0)
                             {
                                 if(_SoundService.CurrentFile.AudioType == AudioTypeEnum.WebStreaming)
                                 {
                                     CurrentLocationPercentage = 0.7;
-                                    duration2 = 100;
+                                    duration = 100;
                                 }
                                 else
                                 {
@@ -122,7 +118,7 @@ namespace Messenger.Controls
                             else
                             {
                                 // A ratio, not a percent: 30 s into a 120 s file gives 0.25.
-                                CurrentLocationPercentage = time / duration2;
+                                CurrentLocationPercentage = time / duration;
                             }
 
 

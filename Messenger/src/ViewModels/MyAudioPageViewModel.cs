@@ -254,8 +254,7 @@ namespace Messenger.ViewModels
 
                 IsBusy = true;
 
-                var models = await AudioDataRepository.ListLanguagesAsync(false);
-                var languages = models;
+                var languages = await AudioDataRepository.ListLanguagesAsync(false);
 
                 string languageId = SettingsManager.LanguageId;
 

@@ -275,7 +275,6 @@ namespace Messenger.ViewModels
             {
                 if (_SoundService != null && _SoundService.CurrentFile != null)
                 {
-                    var time = _SoundService.CurrentFile.Duration;
                     // The display is shown only for a real, positive duration. NaN and zero hide
                     // it.
                     if (!Double.IsNaN(_SoundService.CurrentFile.Duration.TotalSeconds) && _SoundService.CurrentFile.Duration.TotalSeconds > 0)
@@ -293,7 +292,6 @@ namespace Messenger.ViewModels
             {
                 if (_SoundService != null && _SoundService.CurrentFile != null)
                 {
-                    var time = _SoundService.CurrentFile.Duration;
                     if (!Double.IsNaN(_SoundService.CurrentFile.Duration.TotalSeconds))
                     {
                         if (_SoundService.CurrentFile.Duration.TotalSeconds > 0)
@@ -328,7 +326,6 @@ namespace Messenger.ViewModels
 
                     if (_SoundService != null && _SoundService.CurrentFile != null)
                     {
-                        var time = _SoundService.CurrentFile.Duration;
                         if (!Double.IsNaN(_SoundService.CurrentFile.Duration.TotalSeconds))
                         {
                             if (_SoundService.CurrentFile.Duration.TotalSeconds > 0)
@@ -578,7 +575,7 @@ namespace Messenger.ViewModels
                     // choice is kept.
                     if (SelectedAudioType == null)
                     {
-                        SelectedAudioType = (AudioTypeEnum)SettingsManager.LastPlayedAudioType;
+                        SelectedAudioType = SettingsManager.LastPlayedAudioType;
                     }
                     _AudioFileList = await AudioDataRepository.ListAudioFilesAsync(_SelectedLanguageId, (AudioTypeEnum)SelectedAudioType);
 
@@ -1395,8 +1392,7 @@ namespace Messenger.ViewModels
                     if (_SoundService.IsPlaying)
                         Pause();
                     SelectedAudioType = AudioTypeEnum.Radio;
-                    var radioURL = await FileRepository.ReadRadioURL("http://playerservices.streamtheworld.com/pls/STATION.pls");
-                    var url = radioURL;
+                    var url = await FileRepository.ReadRadioURL("http://playerservices.streamtheworld.com/pls/STATION.pls");
                     // This one-shot handler starts the stream once it has loaded and then
                     // unsubscribes.
                     EventHandler<SoundFile> handler = null;
