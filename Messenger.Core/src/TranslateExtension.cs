@@ -36,10 +36,10 @@ namespace Messenger.Core
 			if (string.IsNullOrEmpty(Text))
 				return "";
             
-            var temp = typeof(Messenger.Localization.AppResources).GetTypeInfo().Assembly;
+            var assembly = typeof(Messenger.Localization.AppResources).GetTypeInfo().Assembly;
             // A new ResourceManager is built on every call; the resource name must match the
             // embedded resource in the assembly holding AppResources.
-            ResourceManager resmgr = new ResourceManager(ResourceId, temp);
+            ResourceManager resmgr = new ResourceManager(ResourceId, assembly);
             var trans = resmgr.GetString(Text, ci);
             if (trans == null)
             {

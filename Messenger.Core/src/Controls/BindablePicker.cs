@@ -95,15 +95,15 @@ namespace Messenger.Core.Controls
             {
                 // Matches on display text and does not stop at the first hit. If two items share
                 // the same text, the last one wins.
-                foreach (var name in itemSource)
+                foreach (var item in itemSource)
                 {
-                    var type = name.GetType();
+                    var type = item.GetType();
                     var getprop = type.GetRuntimeProperty(DisplayMember);
                     // The text comparison is by value. The item comparison is by reference, which
                     // skips reassigning the same object.
-                    if (Items[SelectedIndex] == getprop.GetValue(name).ToString() && SelectedItem != name)
+                    if (Items[SelectedIndex] == getprop.GetValue(item).ToString() && SelectedItem != item)
                     {
-                        SelectedItem = name;
+                        SelectedItem = item;
                     }
                 }
             }

@@ -43,13 +43,13 @@ namespace Messenger.Core.Repositories
 
                 // reload language list once the cache is older than the refresh interval
                 DateTime? lastUpdate = SettingsManager.LastLanguageListUpdate;
-                double cacheDaysLeft = 0;
+                double cacheAgeInDays = 0;
 
                 if (lastUpdate != null)
                 {
                     // Both values are midnight dates, so this is a whole number of days. An update
                     // 31 days ago gives 31, which exceeds the limit.
-                    cacheDaysLeft = DateTime.Today.Subtract(lastUpdate.Value).TotalDays;
+                    cacheAgeInDays = DateTime.Today.Subtract(lastUpdate.Value).TotalDays;
                 }
 
                 List<LanguageModel> apiData = null;
@@ -58,7 +58,7 @@ namespace Messenger.Core.Repositories
                 // further down whatever its age. Old rows are dropped only when the service
                 // returned a non-empty list, so a failed or empty reply keeps the stale cache. The
                 // timestamp is then left unchanged, so the next call tries again.
-                if (cacheDaysLeft > _CacheRefreshInterval
+                if (cacheAgeInDays > _CacheRefreshInterval
                     && localData != null
                     && localData.Count() > 0)
                 {
@@ -114,18 +114,18 @@ namespace Messenger.Core.Repositories
 
                 // reload language list once the cache is older than the refresh interval
                 DateTime? lastUpdate = SettingsManager.LastLanguageListUpdate;
-                double cacheDaysLeft = 0;
+                double cacheAgeInDays = 0;
 
                 if (lastUpdate != null)
                 {
-                    cacheDaysLeft = DateTime.Today.Subtract(lastUpdate.Value).TotalDays;
+                    cacheAgeInDays = DateTime.Today.Subtract(lastUpdate.Value).TotalDays;
                 }
 
                 List<LanguageModel> apiData = null;
 
                 // A manual request forces the refresh regardless of age, but only when cached rows
                 // exist.
-                if ((cacheDaysLeft > _CacheRefreshInterval 
+                if ((cacheAgeInDays > _CacheRefreshInterval 
                     || isManual)
                     && localData != null
                     && localData.Count() > 0)
@@ -215,16 +215,16 @@ namespace Messenger.Core.Repositories
                 DateTime? lastUpdate = audioType == AudioTypeEnum.Bible? 
                     SettingsManager.LastBibleListUpdate : SettingsManager.LastMessageListUpdate;
                 
-                double cacheDaysLeft = 0;
+                double cacheAgeInDays = 0;
 
                 if (lastUpdate != null)
                 {
-                    cacheDaysLeft = DateTime.Today.Subtract(lastUpdate.Value).TotalDays;
+                    cacheAgeInDays = DateTime.Today.Subtract(lastUpdate.Value).TotalDays;
                 }
 
                 List<AudioFileModel> apiData = null;
 
-                if (cacheDaysLeft > _CacheRefreshInterval
+                if (cacheAgeInDays > _CacheRefreshInterval
                     && localData != null
                     && localData.Count() > 0)
                 {

@@ -870,13 +870,13 @@ namespace Messenger.ViewModels
 
                     // Move to the previous book by number. If there is none, fall back to the item
                     // with BookNumber 0.
-                    var nextTrack = _AudioFileList.FirstOrDefault(af => af.BookNumber == (currentTrack.BookNumber - 1));
-                    if (nextTrack == null)
+                    var previousTrack = _AudioFileList.FirstOrDefault(af => af.BookNumber == (currentTrack.BookNumber - 1));
+                    if (previousTrack == null)
                     {
-                        nextTrack = _AudioFileList.FirstOrDefault(a => a.BookNumber == 0);
+                        previousTrack = _AudioFileList.FirstOrDefault(a => a.BookNumber == 0);
                     }
 
-                    return nextTrack;
+                    return previousTrack;
                 }
 
                 return null;
